@@ -1,0 +1,29 @@
+using Renci.SshNet;
+
+namespace BelteLor
+{
+    /// <summary>
+    /// Builds the password connection details shared by SSH-based helpers; no connection is opened
+    /// here.
+    /// </summary>
+    class SshParent
+    {
+        protected readonly Renci.SshNet.ConnectionInfo connectionInfo;
+        /// <summary>
+        /// Ends in a slash so the relative image paths can be appended directly.
+        /// </summary>
+        protected const string Basedir = "/var/www/html/webshop.example/live/";
+        private readonly string _host;
+        private readonly string _user;
+        private readonly string _passwd;
+        public SshParent()
+        {
+            _host = "10.0.0.2";
+            _user = @"webuser";
+            _passwd = @"<SSH_PASSWORD>";
+            connectionInfo = new ConnectionInfo(_host, _user, new PasswordAuthenticationMethod(_user, _passwd));
+        }
+    }
+
+
+}
