@@ -19,6 +19,8 @@ using System.Windows.Controls;
 
 namespace BelteLor
 {
+    using MySql = Classes.MySql;
+
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>

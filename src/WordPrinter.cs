@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Word;
 using Color = System.Drawing.Color;
 using Path = System.IO.Path;
+using Range = Microsoft.Office.Interop.Word.Range;
 
 namespace BelteLor
 {

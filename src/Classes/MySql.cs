@@ -228,10 +228,11 @@ internal class MySql
     }
 
     /// <summary>
-    /// Runs raw SQL as given, so callers must build safe text themselves. Collects columns into one
+    /// Runs the SQL as given with the parameters that the caller binds, so values in the text itself
+    /// must be safe. Collects columns into one
     /// dictionary, so a second result row throws on the duplicate key.
     /// </summary>
-    public Dictionary<string, object> Get_Data(string query)
+    public Dictionary<string, object> Get_Data(string query, params MySqlParameter[] parameters)
     {
         var data = new Dictionary<string, object>();
         using (var conn = new MySqlConnection())
@@ -242,6 +243,7 @@ internal class MySql
             {
                 command.Connection = conn;
                 command.CommandText = query;
+                command.Parameters.AddRange(parameters);
                 using (var reader = command.ExecuteReader())
                 {
                     while (reader.Read())

@@ -6,10 +6,10 @@ namespace BelteLor.Connectors
     class API_Response    {
         public string status;
         /// <summary>
-        /// Elements stay untyped objects; callers must cast each one.
+        /// Elements are dynamic, so callers read their members by name and cast each value.
         /// </summary>
-        public object[] data;
-        public object[] color;
-        public object[] waregroup;
+        public dynamic[] data;
+        public dynamic[] color;
+        public dynamic[] waregroup;
     }
 }

@@ -72,7 +72,7 @@ namespace BelteLor.Classes.Processors
                         FontSize fontSize1 = new FontSize() { Val = "14" };
                         runProperties1.Append(fontSize1);
 
-                        Color color2 = new Color() { Val = "739751" };
+                        var color2 = new DocumentFormat.OpenXml.Wordprocessing.Color() { Val = "739751" };
                         runProperties1.Append(color2);
                         runProperties1.Underline = new Underline() { Val = UnderlineValues.Single };
 
