@@ -1,5 +1,21 @@
 #!/bin/bash
-# The test command: builds src/ and tests/ and runs the tests.
+# The test command: installs and starts what the tests need on this machine, builds src/ and
+# tests/ and runs the tests.
 set -euo pipefail
 cd "$(dirname "$0")/.."
+
+export DB_HOST=127.0.0.1 DB_USER=belte DB_PASSWORD=belte-test
+
+if ! command -v mariadbd >/dev/null; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mariadb-server >/dev/null
+fi
+if ! mariadb-admin ping >/dev/null 2>&1; then
+    service mariadb start
+fi
+mariadb -e "DROP DATABASE IF EXISTS lg"
+mariadb < src/schema.sql
+mariadb -e "CREATE USER IF NOT EXISTS '$DB_USER'@'%' IDENTIFIED BY '$DB_PASSWORD';
+    GRANT ALL ON lg.* TO '$DB_USER'@'%'"
+
 dotnet test tests

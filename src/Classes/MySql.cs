@@ -28,10 +28,10 @@ internal class MySql
         }
     }
 
-    private readonly string _host = "database.shop.example";
+    private readonly string _host = Environment.GetEnvironmentVariable("DB_HOST") ?? "database.shop.example";
     private readonly uint _port = 3306;
-    private readonly string _user = "<DB_USER>";
-    private readonly string _passwd = "<DB_PASSWORD>";
+    private readonly string _user = Environment.GetEnvironmentVariable("DB_USER") ?? "<DB_USER>";
+    private readonly string _passwd = Environment.GetEnvironmentVariable("DB_PASSWORD") ?? "<DB_PASSWORD>";
     private readonly string _database = "lg";
 
     public MySql()
