@@ -77,3 +77,18 @@ CREATE TABLE IF NOT EXISTS customerworks (
     text_de TEXT NOT NULL,
     text_en TEXT NOT NULL
 );
+
+CREATE DATABASE IF NOT EXISTS nlog;
+
+-- One row per event that ErrorHandler logs.
+CREATE TABLE IF NOT EXISTS nlog.log (
+    Application VARCHAR(255) NULL,
+    Logged DATETIME NULL,
+    Level VARCHAR(50) NULL,
+    Message TEXT NULL,
+    Logger VARCHAR(255) NULL,
+    CallSite TEXT NULL,
+    Exception TEXT NULL,
+    ExceptionData TEXT NULL,
+    ExceptionStackTrace TEXT NULL
+);

@@ -5,6 +5,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 
 export DB_HOST=127.0.0.1 DB_USER=belte DB_PASSWORD=belte-test
+export NLOG_DB_HOST=127.0.0.1 NLOG_DB_PASSWORD=nlog-test
 
 if ! command -v mariadbd >/dev/null; then
     apt-get update -qq
@@ -13,9 +14,12 @@ fi
 if ! mariadb-admin ping >/dev/null 2>&1; then
     service mariadb start
 fi
-mariadb -e "DROP DATABASE IF EXISTS lg"
+mariadb -e "DROP DATABASE IF EXISTS lg; DROP DATABASE IF EXISTS nlog"
 mariadb < src/schema.sql
 mariadb -e "CREATE USER IF NOT EXISTS '$DB_USER'@'%' IDENTIFIED BY '$DB_PASSWORD';
-    GRANT ALL ON lg.* TO '$DB_USER'@'%'"
+    GRANT ALL ON lg.* TO '$DB_USER'@'%';
+    GRANT SELECT ON nlog.* TO '$DB_USER'@'%';
+    CREATE USER IF NOT EXISTS 'nLogUser'@'%' IDENTIFIED BY '$NLOG_DB_PASSWORD';
+    GRANT INSERT, SELECT ON nlog.* TO 'nLogUser'@'%'"
 
 dotnet test tests

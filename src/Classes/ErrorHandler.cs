@@ -22,10 +22,10 @@ internal class ErrorHandler
         var dbTarget = new DatabaseTarget("Mysql")
         {
             DBProvider = "MySql.Data.MySqlClient.MySqlConnection, MySql.Data",
-            DBHost = "203.0.113.10",
+            DBHost = Environment.GetEnvironmentVariable("NLOG_DB_HOST") ?? "203.0.113.10",
             DBDatabase = "nlog",
             DBUserName = "nLogUser",
-            DBPassword = "<NLOG_DB_PASSWORD>",
+            DBPassword = Environment.GetEnvironmentVariable("NLOG_DB_PASSWORD") ?? "<NLOG_DB_PASSWORD>",
             CommandText =
                 "insert into nlog.log (Application, Logged, Level, Message, Logger, CallSite, Exception, ExceptionData, ExceptionStackTrace) values(@Application, @Logged, @Level, @Message, @Logger, @Callsite, @Exception, @exceptionData, @ExceptionStackTrace)"
         };
