@@ -1,4 +1,5 @@
 using Renci.SshNet;
+using System;
 
 namespace BelteLor
 {
@@ -18,9 +19,9 @@ namespace BelteLor
         private readonly string _passwd;
         public SshParent()
         {
-            _host = "10.0.0.2";
+            _host = Environment.GetEnvironmentVariable("SSH_HOST") ?? "10.0.0.2";
             _user = @"webuser";
-            _passwd = @"<SSH_PASSWORD>";
+            _passwd = Environment.GetEnvironmentVariable("SSH_PASSWORD") ?? @"<SSH_PASSWORD>";
             connectionInfo = new ConnectionInfo(_host, _user, new PasswordAuthenticationMethod(_user, _passwd));
         }
     }

@@ -6,6 +6,7 @@ cd "$(dirname "$0")/.."
 
 export DB_HOST=127.0.0.1 DB_USER=belte DB_PASSWORD=belte-test
 export NLOG_DB_HOST=127.0.0.1 NLOG_DB_PASSWORD=nlog-test
+export SSH_HOST=127.0.0.1 SSH_PASSWORD=webuser-test
 
 if ! command -v mariadbd >/dev/null; then
     apt-get update -qq
@@ -21,5 +22,18 @@ mariadb -e "CREATE USER IF NOT EXISTS '$DB_USER'@'%' IDENTIFIED BY '$DB_PASSWORD
     GRANT SELECT ON nlog.* TO '$DB_USER'@'%';
     CREATE USER IF NOT EXISTS 'nLogUser'@'%' IDENTIFIED BY '$NLOG_DB_PASSWORD';
     GRANT INSERT, SELECT ON nlog.* TO 'nLogUser'@'%'"
+
+if ! command -v sshd >/dev/null; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq openssh-server >/dev/null
+fi
+id webuser >/dev/null 2>&1 || useradd -m webuser
+echo "webuser:$SSH_PASSWORD" | chpasswd
+install -d -o webuser /var/www/html/webshop.example/live/images/index/
+if ! pgrep -x sshd >/dev/null; then
+    mkdir -p /run/sshd
+    ssh-keygen -A
+    /usr/sbin/sshd -o ListenAddress=127.0.0.1
+fi
 
 dotnet test tests
