@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -9,10 +10,10 @@ namespace BelteLor.Connectors
 {
     class Gitlab
     {
-		private readonly string _token = "YOUR_GITLAB_TOKEN"; //e.g., glpat-AbcdEfGhIjKlMnOpQr
-		string ProjectID = "YOUR_PROJECT_ID";
+		private readonly string _token = Environment.GetEnvironmentVariable("GITLAB_TOKEN") ?? "YOUR_GITLAB_TOKEN"; //e.g., glpat-AbcdEfGhIjKlMnOpQr
+		string ProjectID = Environment.GetEnvironmentVariable("GITLAB_PROJECT") ?? "YOUR_PROJECT_ID";
 
-		string baseURL => "https://gitlab.com/api/v4/projects/"+ ProjectID+ "/repository/";
+		string baseURL => (Environment.GetEnvironmentVariable("GITLAB_URL") ?? "https://gitlab.com/api/v4") + "/projects/"+ ProjectID+ "/repository/";
 		
 
 		public async Task<List<string>> Get_Groups()
@@ -20,7 +21,7 @@ namespace BelteLor.Connectors
 			List<string> groups = new List<string>();
 			// Lists only the first 100 entries of the articles folder; each entry name is one
 			// group.
-			string groupsURL = "https://gitlab.com/api/v4/projects/"+ ProjectID+ "/repository/tree?path=assets/images/articles/&per_page=100";
+			string groupsURL = baseURL + "tree?path=assets/images/articles/&per_page=100";
 			using (HttpClient client = new HttpClient())
 			{
 				client.DefaultRequestHeaders.Add("PRIVATE-TOKEN", _token);
@@ -46,7 +47,7 @@ namespace BelteLor.Connectors
 		{
 			List<string> paths = new List<string>();
 			// Returns full repository paths, and without pagination at most 100 of them.
-			string pahtURL = "https://gitlab.com/api/v4/projects/"+ ProjectID+ "/repository/tree?path=" +filePath.Replace("/", "%2F") + "&per_page=100";
+			string pahtURL = baseURL + "tree?path=" +filePath.Replace("/", "%2F") + "&per_page=100";
 			using (HttpClient client = new HttpClient())
 			{
 				client.DefaultRequestHeaders.Add("PRIVATE-TOKEN", _token);
@@ -74,7 +75,7 @@ namespace BelteLor.Connectors
 		{
 			string fileContent = "";
 			
-			string pahtURL = "https://gitlab.com/api/v4/projects/"+ ProjectID+ "/repository/files/" + filePath.Replace("/", "%2F") + "?ref=master";
+			string pahtURL = baseURL + "files/" + filePath.Replace("/", "%2F") + "?ref=master";
 			using (HttpClient client = new HttpClient())
 			{
 				client.DefaultRequestHeaders.Add("PRIVATE-TOKEN", _token);
