@@ -299,6 +299,11 @@ namespace BelteLor
 					// reused rather than looked up again. The Tag is what Add reads later.
 					if (sender == this.TbxWeightArticleNumber)
 					{
+						// The article cache is filled the same way as in the label loader.
+						if (Cache.articles == null)
+						{
+							Cache.articles = new MySql().Get_Articles();
+						}
 						article = new Article(this.TbxWeightArticleNumber.Text);
 					}
 					else

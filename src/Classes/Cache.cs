@@ -5,7 +5,7 @@ namespace BelteLor.Classes
     class Cache
     {
         /// <summary>
-        /// Keyed by article number; null until website_specialOffer.Initialize runs.
+        /// Keyed by article number; null until a screen that looks articles up first loads them.
         /// </summary>
         public static Dictionary<string, Dictionary<string, object>> articles;
     }
