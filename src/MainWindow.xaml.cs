@@ -202,11 +202,7 @@ namespace BelteLor
         {
             // The article cache is filled once and then reused by every later load and by the
             // order search. It stays stale until Cache.articles is reset to null.
-            if (Cache.articles == null)
-            {
-                MySql mysql = new MySql();
-                Cache.articles = mysql.Get_Articles();
-            }
+            Cache.LoadArticles();
 
             MySql mysqlDs = new MySql();
             List<Order> datasource = mysqlDs.GetOrdersByStatus(2);
@@ -300,10 +296,7 @@ namespace BelteLor
 					if (sender == this.TbxWeightArticleNumber)
 					{
 						// The article cache is filled the same way as in the label loader.
-						if (Cache.articles == null)
-						{
-							Cache.articles = new MySql().Get_Articles();
-						}
+						Cache.LoadArticles();
 						article = new Article(this.TbxWeightArticleNumber.Text);
 					}
 					else
@@ -517,11 +510,7 @@ namespace BelteLor
             int orderID = 0;
 
             // The article cache is filled before the lookup, the same way as in the label loader.
-            if (Cache.articles == null)
-            {
-                MySql mysql = new MySql();
-                Cache.articles = mysql.Get_Articles();
-            }
+            Cache.LoadArticles();
 
             try
             {

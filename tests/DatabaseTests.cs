@@ -57,7 +57,7 @@ public class DatabaseTests
     {
         InsertOrder("now()", "now()", "null");
         InsertOrder("now()", "null", "null");
-        Cache.articles = new MySql().Get_Articles();
+        Cache.LoadArticles();
 
         var order = Assert.Single(new MySql().GetOrdersByStatus(2));
         Assert.Equal("Erika Muster", order.CustomerName);
@@ -74,7 +74,7 @@ public class DatabaseTests
     public void LabelTab_SentOrderWithoutQueuedTime_FailsUntilFixed()
     {
         Sql($"insert into orders (customer, cart, payment, created, mailSend) values ('{Customer}', '{Cart}', '{{}}', '2026-01-02 03:04:05', now())");
-        Cache.articles = new MySql().Get_Articles();
+        Cache.LoadArticles();
 
         Assert.ThrowsAny<Exception>(() => new MySql().GetOrdersByStatus(2));
 
@@ -87,7 +87,7 @@ public class DatabaseTests
     [Fact]
     public void Weight_ArticleHasWeightSizeAndNames_AndAnUnknownNumberThrows()
     {
-        Cache.articles = new MySql().Get_Articles();
+        Cache.LoadArticles();
 
         var article = new Article("10002");
 
@@ -106,7 +106,7 @@ public class DatabaseTests
         Sql("insert into cart_sessions (idcartsession, session, customer, payment, processed, finished) values " +
             "(42, 'abc', '{\"Forename\":\"Erika\",\"City\":\"Berlin\",\"DeliverCity\":\"Hamburg\"}', '{\"Method\":\"paypal\"}', '2026-03-01 10:00:00', '2026-03-01 09:00:00')");
         Sql("insert into cart values ('abc', '10001', 3), ('abc', '10002', 1), ('abc', '10002', -1), ('abc', '10001', -1), ('other', '10002', 5)");
-        Cache.articles = new MySql().Get_Articles();
+        Cache.LoadArticles();
 
         var details = new MySql().Get_OrderDetailsByOrderID(42);
 

@@ -98,10 +98,7 @@ namespace BelteLor.Forms
 			this.GridInputArticle.Children.Clear();
 			this.articleAmountCache = new Dictionary<string, ArticleAmount>();
 			// The article cache is filled the same way as in the label loader.
-			if (Cache.articles == null)
-			{
-				Cache.articles = new Classes.MySql().Get_Articles();
-			}
+			Cache.LoadArticles();
 
 			this.AddTextBoxRow();
 		}
