@@ -41,7 +41,7 @@ namespace BelteLor
             object oMissing = System.Reflection.Missing.Value;
 
             Application wordApp = (Application)Activator.CreateInstance(
-                Marshal.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
+                Marshal.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")) ?? typeof(ApplicationClass));
             wordApp.Visible = true; 
             Document wordDoc = wordApp.Documents.Add(ref oMissing, ref oMissing, ref oMissing, ref oMissing);
             wordDoc.Paragraphs.SpaceAfter = 0;

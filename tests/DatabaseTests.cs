@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BelteLor.Classes;
+using Microsoft.Office.Interop.Word;
 using Xunit;
 
 namespace BelteLor.Tests;
@@ -68,6 +69,27 @@ public class DatabaseTests
 
         Assert.Empty(new MySql().GetOrdersByStatus(2));
         Assert.Equal(3, Convert.ToInt32(new MySql().Get_Data($"select status from orders where id = {order.Get_ID()}")["status"]));
+    }
+
+    [Fact]
+    public void LabelTab_WritesEachPositionIntoItsSlot_InGermanOrEnglish()
+    {
+        InsertOrder("now()", "now()", "null");
+        Cache.LoadArticles();
+        var order = Assert.Single(new MySql().GetOrdersByStatus(2));
+        Table Labels(bool isEnglish)
+        {
+            new WordPrinter(order, 13, isEnglish).ExportLabels();
+            return ApplicationClass.OpenDocuments.Last().Tables[1];
+        }
+        string Text(Table table, int column) => table.Cell(3, column).Range.Paragraphs[1].Range.Text;
+
+        var german = Labels(false);
+
+        Assert.Equal("", Text(german, 5));
+        Assert.Equal("Art-Nr. 10001\nZeile\n20 mm\nPerlen\nrot\n2 Stück", Text(german, 7));
+        Assert.Equal("Art-Nr. 10002\nZeile\n30 mm\nPerlen\nblau\n1 Stück", Text(german, 9));
+        Assert.Equal("Art-Nr. 10001\nZeile\n20 mm\nbeads\nred\n2 pieces", Text(Labels(true), 7));
     }
 
     [Fact]
