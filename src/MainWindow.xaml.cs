@@ -212,6 +212,8 @@ namespace BelteLor
         private void Bgw_loadLabelData_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             _currentProgressDialogController.CloseAsync();
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message, "Fehler");
         }
 
         private void Dg_etiket_orders_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -226,6 +228,8 @@ namespace BelteLor
         private void Btn_etiket_generate_Click(object sender, RoutedEventArgs e)
         {
             Order r = (Order)this.DgEtiketOrders.SelectedItem;
+            if (r == null)
+                return;
             LabelEmptySlotSelection window = new LabelEmptySlotSelection();
             if (window.ShowDialog() == true)
             {
@@ -322,6 +326,8 @@ namespace BelteLor
 				}
                 catch 
 				{
+                    // The button's Tag is cleared too, so Add doesn't take the previous article.
+                    this.BtnWeightAddToTotal.Tag = null;
                     this.LblWeightWgName.Content = "Kein Artikel gefunden";
                     this.LblWeightSize.Content = "";
                     this.LblWeightColor.Content = "";
@@ -340,10 +346,11 @@ namespace BelteLor
 
 
 			// Clear calls this method with the clear button as sender, so only the table and the
-			// total are rebuilt and nothing is added.
-			if (sender != this.BtnWeightClear)
+			// total are rebuilt and nothing is added; nothing is added either without a found article
+			// or a numeric amount.
+			if (sender != this.BtnWeightClear && article != null && int.TryParse(this.TbxWeightAmount.Text, out int amount))
 			{
-				this._weightCalculationDataBase.Add(new ArticleAmount { article = article, amount = Convert.ToInt32(this.TbxWeightAmount.Text) });
+				this._weightCalculationDataBase.Add(new ArticleAmount { article = article, amount = amount });
 			}
 
 			DataTable table = new DataTable();
@@ -410,6 +417,8 @@ namespace BelteLor
                 _currentProgressDialogController.CloseAsync();
             }
             catch { }
+            if (e.Error != null)
+                MessageBox.Show(e.Error.Message, "Fehler");
         }
 
         private async void Btn_web_indexImages_load_Click(object sender, RoutedEventArgs e)
@@ -525,6 +534,9 @@ namespace BelteLor
 
             MySql sql = new MySql();
             OrderDetails orderDetails = sql.Get_OrderDetailsByOrderID(orderID);
+            // An id with no order, and so no customer, ends the search the same way.
+            if (orderDetails.customerJSON == null)
+                return;
 
             this.lbl_le_city.Content = orderDetails.customer.DeliverCity;
             this.lbl_le_company.Content = orderDetails.customer.DeliverCompany;

@@ -1,13 +1,15 @@
 using BelteLor.Classes.FileServices;
 using Renci.SshNet.Sftp;
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
 
 namespace BelteLor
 {
     /// <summary>
     /// Connects in the constructor, so creating an instance blocks on the network and throws if the
-    /// server is unreachable.
+    /// server is unreachable or its host key is not the one that SSH_HOST_KEY names.
     /// </summary>
     class SftpHandler : SshParent
     {
@@ -16,6 +18,9 @@ namespace BelteLor
         {
 
             _sftpClient = new Renci.SshNet.SftpClient(connectionInfo);
+            // The fingerprint is written as ssh-keygen -l prints it: "SHA256:" and unpadded base64.
+            _sftpClient.HostKeyReceived += (sender, e) => e.CanTrust =
+                "SHA256:" + Convert.ToBase64String(SHA256.HashData(e.HostKey)).TrimEnd('=') == Environment.GetEnvironmentVariable("SSH_HOST_KEY");
             _sftpClient.Connect();
         }
 
@@ -136,7 +141,17 @@ namespace BelteLor
 
             // CreateNew throws if the file appears between the existence check and here.
             var of = new FileStream(output, FileMode.CreateNew);
-            _sftpClient.DownloadFile(file.FullName, of);
+            try
+            {
+                _sftpClient.DownloadFile(file.FullName, of);
+            }
+            catch
+            {
+                // A partial copy is removed, so the next listing downloads the file again.
+                of.Close();
+                File.Delete(output);
+                throw;
+            }
             of.Close();
         }
 
@@ -148,9 +163,10 @@ namespace BelteLor
 
         public void UploadFile(string source, string destination)
         {
-            var of = new FileStream(source, FileMode.Open);
-            _sftpClient.UploadFile(of, destination);
-            of.Close();
+            using (var of = new FileStream(source, FileMode.Open))
+            {
+                _sftpClient.UploadFile(of, destination);
+            }
 
         }
 

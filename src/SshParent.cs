@@ -20,7 +20,7 @@ namespace BelteLor
         public SshParent()
         {
             _host = Environment.GetEnvironmentVariable("SSH_HOST") ?? "10.0.0.2";
-            _user = @"webuser";
+            _user = Environment.GetEnvironmentVariable("SSH_USER") ?? @"webuser";
             _passwd = Environment.GetEnvironmentVariable("SSH_PASSWORD") ?? @"<SSH_PASSWORD>";
             connectionInfo = new ConnectionInfo(_host, _user, new PasswordAuthenticationMethod(_user, _passwd));
         }

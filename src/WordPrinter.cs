@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Interop.Word;
 using Color = System.Drawing.Color;
+using ColorTranslator = System.Drawing.ColorTranslator;
 using Path = System.IO.Path;
 using Range = Microsoft.Office.Interop.Word.Range;
 
@@ -118,7 +119,7 @@ namespace BelteLor
                 {
                     for (int i = 1; i <= range.Words.Count; i++)
                     {
-                        range.Words[i].Font.Fill.ForeColor.RGB = Color.FromArgb(255, 255, 255).ToArgb(); 
+                        range.Words[i].Font.Fill.ForeColor.RGB = ColorTranslator.ToOle(Color.FromArgb(255, 255, 255)); 
                     }
 
                 }
@@ -128,7 +129,7 @@ namespace BelteLor
                     // guarantee.
                     for (int i = 1; i <= 5; i++)
                     {
-                        range.Words[i].Font.Fill.ForeColor.RGB = Color.FromArgb(115, 151, 81).ToArgb();
+                        range.Words[i].Font.Fill.ForeColor.RGB = ColorTranslator.ToOle(Color.FromArgb(115, 151, 81));
                         range.Words[i].Font.Underline = WdUnderline.wdUnderlineSingle;
                         range.Words[i].Font.Size = 7; 
                     }
@@ -136,7 +137,7 @@ namespace BelteLor
                     for (int i = 6; i <= 8; i++)
                     {
                         range.Words[i].Font.Size = 2;
-                        range.Words[i].Font.Fill.ForeColor.RGB = Color.FromArgb(255, 255, 255).ToArgb();
+                        range.Words[i].Font.Fill.ForeColor.RGB = ColorTranslator.ToOle(Color.FromArgb(255, 255, 255));
                     }
                      
                     for (int i = 1; i <= range.Words.Count; i++)

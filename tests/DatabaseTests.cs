@@ -90,6 +90,9 @@ public class DatabaseTests
         Assert.Equal("Art-Nr. 10001\nZeile\n20 mm\nPerlen\nrot\n2 Stück", Text(german, 7));
         Assert.Equal("Art-Nr. 10002\nZeile\n30 mm\nPerlen\nblau\n1 Stück", Text(german, 9));
         Assert.Equal("Art-Nr. 10001\nZeile\n20 mm\nbeads\nred\n2 pieces", Text(Labels(true), 7));
+        // Word takes colours as 0x00BBGGRR: the header green 115, 151, 81 and white.
+        var words = german.Cell(3, 7).Range.Paragraphs[1].Range.Words;
+        Assert.Equal((0x519773, 0xFFFFFF), (words[1].Font.Fill.ForeColor.RGB, words[6].Font.Fill.ForeColor.RGB));
     }
 
     [Fact]
@@ -104,6 +107,16 @@ public class DatabaseTests
 
         var order = Assert.Single(new MySql().GetOrdersByStatus(2));
         Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5), order.Get_Queued());
+    }
+
+    [Fact]
+    public void Order_NotYetQueued_IsFoundByItsId()
+    {
+        InsertOrder("null", "null", "null");
+        Cache.LoadArticles();
+        var id = Count("select max(id) numCount from orders");
+
+        Assert.Equal(id, new MySql().GetOrder(id).Get_ID());
     }
 
     [Fact]
@@ -135,9 +148,8 @@ public class DatabaseTests
         Assert.Equal("Berlin", details.customer.City);
         Assert.Equal("Hamburg", details.customer.DeliverCity);
         Assert.Equal("paypal", details.payment.Method);
-        var offset = TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow);
-        Assert.Equal(new DateTime(2026, 3, 1, 9, 0, 0).Add(offset), details.finished);
-        Assert.Equal(new DateTime(2026, 3, 1, 10, 0, 0).Add(offset), details.processed);
+        Assert.Equal(new DateTime(2026, 3, 1, 9, 0, 0, DateTimeKind.Utc).ToLocalTime(), details.finished);
+        Assert.Equal(new DateTime(2026, 3, 1, 10, 0, 0, DateTimeKind.Utc).ToLocalTime(), details.processed);
         var position = Assert.Single(details.cart);
         Assert.Equal("10001", position.ArticleNumber);
         Assert.Equal("2", position.Amount);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using BelteLor.Classes.FileServices;
+using Renci.SshNet.Common;
 using Xunit;
 
 namespace BelteLor.Tests;
@@ -50,5 +51,38 @@ public class SftpHandlerTests
         sftp.DeleteFile(listed.SftpFile.FullName);
 
         Assert.DoesNotContain(sftp.GetFiles_Web_Index_Images(), image => image.SftpFile.Name == name);
+    }
+
+    [Fact]
+    public void IndexImage_ThatFailsToDownload_LeavesNoCachedCopy()
+    {
+        var name = Guid.NewGuid() + ".png";
+        var remote = SftpHandler.Get_FilePath(SftpFileType.ImageIndex) + name;
+        File.WriteAllBytes(remote, new byte[] { 1 });
+        File.SetUnixFileMode(remote, UnixFileMode.None);
+        try
+        {
+            Assert.ThrowsAny<Exception>(() => new SftpHandler().GetFiles_Web_Index_Images());
+            Assert.False(File.Exists(@"Cache\indexImages\" + name));
+        }
+        finally
+        {
+            File.Delete(remote);
+        }
+    }
+
+    [Fact]
+    public void Handler_RefusesAServerWhoseKeyIsNotTheConfiguredOne()
+    {
+        var configured = Environment.GetEnvironmentVariable("SSH_HOST_KEY");
+        Environment.SetEnvironmentVariable("SSH_HOST_KEY", "SHA256:" + new string('A', 43));
+        try
+        {
+            Assert.ThrowsAny<SshException>(() => new SftpHandler());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("SSH_HOST_KEY", configured);
+        }
     }
 }

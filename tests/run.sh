@@ -35,5 +35,6 @@ if ! pgrep -x sshd >/dev/null; then
     ssh-keygen -A
     /usr/sbin/sshd -o ListenAddress=127.0.0.1
 fi
+export SSH_HOST_KEY=$(ssh-keygen -lf /etc/ssh/ssh_host_ed25519_key.pub | cut -d' ' -f2)
 
 dotnet test tests

@@ -118,9 +118,9 @@ internal class MySql
                             reader.GetString(1),
                             reader.GetString(3));
 
-                        // Reads queued for every status here, so a null queued column makes this
-                        // throw.
-                        mailOrder.Set_Queued(reader.GetDateTime(4));
+                        // An order not queued yet keeps DateTime.MinValue as its queued time.
+                        if (!reader.IsDBNull(4))
+                            mailOrder.Set_Queued(reader.GetDateTime(4));
                         orders = mailOrder;
                     }
                 }
@@ -419,9 +419,6 @@ internal class MySql
     {
         var orderDetails = new OrderDetails();
         orderDetails.orderID = orderID;
-        // Offset taken once from the local zone now, so the same shift applies to both stored
-        // timestamps whatever their date.
-        var utcOffset = TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow);
         using (var conn = new MySqlConnection())
         {
             conn.ConnectionString = ConnectionString;
@@ -440,8 +437,8 @@ internal class MySql
                         try { orderDetails.paymentJSON = reader.GetString("payment"); } catch{}
                         try { orderDetails.customerJSON = reader.GetString("customer"); } catch{}
                         try { orderDetails.session = reader.GetString("session"); } catch{}
-                        try { orderDetails.finished = reader.GetDateTime("finished").Add(utcOffset); } catch{}
-                        try { orderDetails.processed = reader.GetDateTime("processed").Add(utcOffset); } catch{}
+                        try { orderDetails.finished = DateTime.SpecifyKind(reader.GetDateTime("finished"), DateTimeKind.Utc).ToLocalTime(); } catch{}
+                        try { orderDetails.processed = DateTime.SpecifyKind(reader.GetDateTime("processed"), DateTimeKind.Utc).ToLocalTime(); } catch{}
                     }
                 }
             }

@@ -57,7 +57,7 @@ namespace BelteLor.Connectors
 
             // The cart items are looked up by the session string from the first response, so this
             // second request must come after it.
-            var items_res = Query(apiBase + "/cart/get/" + cartDetails.session);
+            var items_res = Query(apiBase + "cart/get/" + cartDetails.session);
             var cartItems = items_res.data;
 
             foreach (var item in cartItems)

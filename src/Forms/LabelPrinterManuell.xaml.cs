@@ -55,23 +55,18 @@ namespace BelteLor.Forms
 					for (int i = 0; i < (int)this.GridInputArticle.Children.Count; i++)
 					{
 
-						// Only rows with a five-character article number and a positive amount are
-						// kept; a non-numeric or empty amount throws, and the catch below then
-						// empties the whole list.
-						if (matchingFieldValue["tbx_input_article_" + i].Length >= 5 && Convert.ToInt32(matchingFieldValue["tbx_input_amount_" + i]) > 0)
+						// Only rows with a known five-character article number and a positive amount
+						// are kept; other rows are left out and the rest of the list stays.
+						if (matchingFieldValue["tbx_input_article_" + i].Length >= 5 && Cache.articles.ContainsKey(matchingFieldValue["tbx_input_article_" + i]) && int.TryParse(matchingFieldValue["tbx_input_amount_" + i], out int amount) && amount > 0)
 						{
-							int amount = Convert.ToInt32(matchingFieldValue["tbx_input_amount_" + i]);
 							string articleNumber = matchingFieldValue["tbx_input_article_" + i];
 							ArticleAmount articleAmount = new ArticleAmount();
-							// Reuses the cached ArticleAmount so an Article is built only once per
-							// number, while its amount follows the current input.
+							// Reuses the cached Article so it is built only once per number, while each
+							// row keeps its own amount.
 							if (articleAmountCache.ContainsKey(articleNumber))
 							{
-								articleAmount = articleAmountCache[articleNumber];
-								if (articleAmount.amount != amount)
-								{
-									articleAmountCache[articleNumber].amount = amount;
-								}
+								articleAmount.article = articleAmountCache[articleNumber].article;
+								articleAmount.amount = amount;
 							}
 							else
 							{

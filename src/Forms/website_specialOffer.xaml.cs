@@ -20,7 +20,8 @@ namespace BelteLor.Forms
 		{
 			get
 			{
-				// Throws if the price is not a number or if either combo box has no selection.
+				// Throws if the price is not a number or if either combo box has no selection; save
+				// checks both first.
 				return new SpecialOffer(new Dictionary<string, Object>()
 				{
 
@@ -126,10 +127,16 @@ namespace BelteLor.Forms
 		}
 
 		/// <summary>
-		/// Setting DialogResult closes the modal window; the caller then reads specialOffer.
+		/// Setting DialogResult closes the modal window; the caller then reads specialOffer, so that
+		/// waits for a numeric price and a chosen group and image.
 		/// </summary>
 		private void btn_save_Click(object sender, RoutedEventArgs e)
 		{
+			if (!double.TryParse(tbx_price.Text, out _) || cbx_articleGroup.SelectedItem == null || cbx_articleGroupImage.SelectedItem == null)
+			{
+				MessageBox.Show("Bitte einen Preis als Zahl, eine Warengruppe und ein Bild angeben.", "Fehler");
+				return;
+			}
 			this.DialogResult = true;
 		}
 
