@@ -55,11 +55,11 @@ namespace BelteLor.Forms
 					for (int i = 0; i < (int)this.GridInputArticle.Children.Count; i++)
 					{
 
+						string articleNumber = matchingFieldValue["tbx_input_article_" + i];
 						// Only rows with a known five-character article number and a positive amount
 						// are kept; other rows are left out and the rest of the list stays.
-						if (matchingFieldValue["tbx_input_article_" + i].Length >= 5 && Cache.articles.ContainsKey(matchingFieldValue["tbx_input_article_" + i]) && int.TryParse(matchingFieldValue["tbx_input_amount_" + i], out int amount) && amount > 0)
+						if (articleNumber.Length >= 5 && Cache.articles.ContainsKey(articleNumber) && int.TryParse(matchingFieldValue["tbx_input_amount_" + i], out int amount) && amount > 0)
 						{
-							string articleNumber = matchingFieldValue["tbx_input_article_" + i];
 							ArticleAmount articleAmount = new ArticleAmount();
 							// Reuses the cached Article so it is built only once per number, while each
 							// row keeps its own amount.
