@@ -78,7 +78,7 @@ namespace BelteLor
             }
             return files;
         }
-        public List<string> GetFiles_Artilces_Waregroups()
+        public List<string> GetFiles_Articles_Waregroups()
         {
             var files = new List<string>();
 
@@ -93,7 +93,7 @@ namespace BelteLor
             return files;
         }
 
-        public List<string> GetFiles_Artilces_Waregroups_Images(string folder)
+        public List<string> GetFiles_Articles_Waregroups_Images(string folder)
         {
             var files = new List<string>();
             // The base path already ends in a slash, so this yields a double slash before the
@@ -108,9 +108,9 @@ namespace BelteLor
             return files;
         }
 
-        public List<WebCusomterImage> GetFiles_Web_customer_Images(int customerWorksId)
+        public List<WebCustomerImage> GetFiles_Web_customer_Images(int customerWorksId)
         {
-            var files = new List<WebCusomterImage>();
+            var files = new List<WebCustomerImage>();
 
             // No separator is added; the base path's trailing slash puts the id directly after it.
             foreach (SftpFile file in _sftpClient.ListDirectory(Get_FilePath(SftpFileType.ImageCustomer) + customerWorksId))
@@ -123,7 +123,7 @@ namespace BelteLor
 
                 CreateDirIfNotExists(outputDirPath);
 
-                var imgFile = new WebCusomterImage(file, outputFilePath);
+                var imgFile = new WebCustomerImage(file, outputFilePath);
                 files.Add(imgFile);
                 DownloadFile(file, outputFilePath);
             }

@@ -35,12 +35,12 @@ public class OrderTests
     }
 
     [Fact]
-    public void ArticleAmount_ConverToPosition_GivesPrintablePosition()
+    public void ArticleAmount_ConvertToPosition_GivesPrintablePosition()
     {
         FillCache();
         var articleAmount = new ArticleAmount { article = new Article("10001"), amount = 4 };
 
-        var position = articleAmount.ConverToPosition();
+        var position = articleAmount.ConvertToPosition();
 
         Assert.Equal("10001", position.ArticleNumber);
         Assert.Equal("4", position.Amount);

@@ -12,7 +12,7 @@ namespace BelteLor.Classes
         public string ArticleName => article.Waregroup.WgName;
         public string ArticleSize => article.Size;
 
-        public Position ConverToPosition()
+        public Position ConvertToPosition()
         {
             // Get_ArticleData fills the rest of the position from its number and amount.
             Position position = new Position() { Amount = this.amount.ToString(), ArticleNumber = this.article.Articlenumber };

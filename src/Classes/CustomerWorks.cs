@@ -9,7 +9,7 @@ namespace BelteLor.Classes
     class CustomerWorks
     {
 		private readonly Dictionary<string, object> _mysqlData;
-		public readonly List<WebCusomterImage> images;
+		public readonly List<WebCustomerImage> images;
         public CustomerWorks(int customerWorkId)
         {
 			// The id is an int, so only digits go into the query text.

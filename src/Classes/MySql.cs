@@ -169,7 +169,7 @@ internal class MySql
         }
     }
 
-    public List<int> Get_CusomterWorkIDs()
+    public List<int> Get_CustomerWorkIDs()
     {
         var ids = new List<int>();
         using (var conn = new MySqlConnection())

@@ -47,11 +47,11 @@ namespace BelteLor.Connectors
 		{
 			List<string> paths = new List<string>();
 			// Returns full repository paths, and without pagination at most 100 of them.
-			string pahtURL = baseURL + "tree?path=" +filePath.Replace("/", "%2F") + "&per_page=100";
+			string pathURL = baseURL + "tree?path=" +filePath.Replace("/", "%2F") + "&per_page=100";
 			using (HttpClient client = new HttpClient())
 			{
 				client.DefaultRequestHeaders.Add("PRIVATE-TOKEN", _token);
-				HttpResponseMessage response = await client.GetAsync(pahtURL);
+				HttpResponseMessage response = await client.GetAsync(pathURL);
 				if (response.IsSuccessStatusCode)
 				{
 					string responseContent = await response.Content.ReadAsStringAsync();
@@ -75,11 +75,11 @@ namespace BelteLor.Connectors
 		{
 			string fileContent = "";
 			
-			string pahtURL = baseURL + "files/" + filePath.Replace("/", "%2F") + "?ref=master";
+			string pathURL = baseURL + "files/" + filePath.Replace("/", "%2F") + "?ref=master";
 			using (HttpClient client = new HttpClient())
 			{
 				client.DefaultRequestHeaders.Add("PRIVATE-TOKEN", _token);
-				HttpResponseMessage response = await client.GetAsync(pahtURL);
+				HttpResponseMessage response = await client.GetAsync(pathURL);
 				if (response.IsSuccessStatusCode)
 				{
 					string responseContent = await response.Content.ReadAsStringAsync();

@@ -177,19 +177,19 @@ namespace BelteLor.Forms
 			};
 			// German is the default when neither language is checked.
 			order.customer.Language = "de";
-			if (CbxLanuuageDe.IsChecked == true)
+			if (CbxLanguageDe.IsChecked == true)
 			{
 
 				order.customer.Language = "de";
 			}
-			if (CbxLanuuageEn.IsChecked == true)
+			if (CbxLanguageEn.IsChecked == true)
 			{
 
 				order.customer.Language = "en";
 			}
 			foreach (ArticleAmount data in DataCollection)
 			{
-				order.positions.Add(data.ConverToPosition());
+				order.positions.Add(data.ConvertToPosition());
 			}
 			var window = new LabelEmptySlotSelection();
 			if (window.ShowDialog() == true)

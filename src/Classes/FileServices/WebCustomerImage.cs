@@ -5,9 +5,9 @@ namespace BelteLor.Classes.FileServices;
 /// <summary>
 /// A customer-work image on the web server and the path of its copy in the local cache.
 /// </summary>
-public class WebCusomterImage : WebIndexPreviewImage
+public class WebCustomerImage : WebIndexPreviewImage
 {
-    public WebCusomterImage(SftpFile sftpFile, string localCopy) : base(sftpFile, localCopy)
+    public WebCustomerImage(SftpFile sftpFile, string localCopy) : base(sftpFile, localCopy)
     {
     }
 }
