@@ -220,29 +220,29 @@ namespace BelteLor
         {
             if (this.DgEtiketOrders.SelectedItem != null)
             {
-                Order r = (Order)this.DgEtiketOrders.SelectedItem;
-                this.DgEtiketPositions.ItemsSource = r.positions;
+                Order order = (Order)this.DgEtiketOrders.SelectedItem;
+                this.DgEtiketPositions.ItemsSource = order.positions;
             }
         }
 
         private void Btn_etiket_generate_Click(object sender, RoutedEventArgs e)
         {
-            Order r = (Order)this.DgEtiketOrders.SelectedItem;
-            if (r == null)
+            Order order = (Order)this.DgEtiketOrders.SelectedItem;
+            if (order == null)
                 return;
             LabelEmptySlotSelection window = new LabelEmptySlotSelection();
             if (window.ShowDialog() == true)
             {
-                bool deleteReferences = true;
-                // Reference lines are kept on the labels only for customers whose language is
-                // "de"; for every other language they are deleted.
-                if (r.customer.Language == "de") deleteReferences = false;
+                bool isEnglish = true;
+                // The labels are German only for customers whose language is "de"; every other
+                // language gets the English names.
+                if (order.customer.Language == "de") isEnglish = false;
                 // The dialog's Offset is shifted by one before WordPrinter gets it, so an Offset
                 // of 0 becomes a start value of 1.
-                new WordPrinter(r, window.Offset + 1, deleteReferences).ExportLabels();
+                new WordPrinter(order, window.Offset + 1, isEnglish).ExportLabels();
 
                 // MARK ROW AS DONE
-                r.UpdateStatus(OrderStatus.Labelprint); 
+                order.UpdateStatus(OrderStatus.Labelprint); 
                 // Reloading after the status change drops the printed order from the grid, because
                 // only orders in status 2 are loaded.
                 this.Btn_etiket_load_Click(sender, e);
@@ -253,9 +253,9 @@ namespace BelteLor
         {
             try
             {
-                Order r = (Order)this.DgEtiketOrders.SelectedItem;
+                Order order = (Order)this.DgEtiketOrders.SelectedItem;
 
-                r.UpdateStatus(OrderStatus.Labelprint);
+                order.UpdateStatus(OrderStatus.Labelprint);
 
                 this.Btn_etiket_load_Click(sender, e);
             }

@@ -53,15 +53,15 @@ namespace BelteLor
             Table table = tables.Add(wordDoc.Range(), RowCount, ColCount, ref oMissing, ref oMissing);
 
 
-            int row = 0, col = 0;
+            int column = 0, positionNumber = 0;
 
             foreach (var position in _order.positions)
             {
 
-                col++;
+                positionNumber++;
                 // Skipping the empty slots picked earlier: with 12 used, the first item goes to
                 // slot 13.
-                int idx = col + _emptySets;
+                int idx = positionNumber + _emptySets;
 
                 // Five labels per row: slot 13 gives row ceil(13/5) = 3 and, with 13 % 5 = 3,
                 // table column 5.
@@ -70,25 +70,25 @@ namespace BelteLor
                 switch (idx % 5)
                 {
                     case 1:
-                        row = 1;
+                        column = 1;
                         break;
                     case 2:
-                        row = 3;
+                        column = 3;
                         break;
                     case 3:
-                        row = 5;
+                        column = 5;
                         break;
 
                     case 4:
-                        row = 7;
+                        column = 7;
                         break;
                     case 0:
-                        row = 9;
+                        column = 9;
                         break;
                 } 
 
                 // More than 80 slots gives a row past 16 and the table call fails.
-                Cell tableCell = wordDoc.Tables[1].Cell(rowIdx, row);
+                Cell tableCell = wordDoc.Tables[1].Cell(rowIdx, column);
                 tableCell.Range.Paragraphs.Add(ref oMissing);
 
                 Range range = tableCell.Range.Paragraphs[1].Range;
@@ -154,7 +154,7 @@ namespace BelteLor
                     shape.Width = ConvertCmToPoint(0.6f);
                     // Square logo, 0.6 cm each side.
                     shape.Height = shape.Width;
-                    if (col == _order.positions.Count)
+                    if (positionNumber == _order.positions.Count)
                     {
                         shape.Top = ConvertCmToPoint(0.1f);
                     }

@@ -97,7 +97,7 @@ internal class MySql
     /// </summary>
     public Order GetOrder(int orderId)
     {
-        var orders = new Order();
+        var order = new Order();
         using (var conn = new MySqlConnection())
         {
             conn.ConnectionString = ConnectionString;
@@ -121,13 +121,13 @@ internal class MySql
                         // An order not queued yet keeps DateTime.MinValue as its queued time.
                         if (!reader.IsDBNull(4))
                             mailOrder.Set_Queued(reader.GetDateTime(4));
-                        orders = mailOrder;
+                        order = mailOrder;
                     }
                 }
             }
         }
 
-        return orders;
+        return order;
     }
 
     /// <summary>

@@ -83,9 +83,9 @@ namespace BelteLor.Connectors
             foreach (var item in res.data) {
                 Dictionary<string, object> dict = new Dictionary<string,object>();
 
-                JObject resetValues = item;
+                JObject jObject = item;
 
-                IEnumerable<JProperty> properties = resetValues.Properties();
+                IEnumerable<JProperty> properties = jObject.Properties();
 
                 foreach (var prop in properties) {
                     dict.Add(prop.Name, prop.Value);
@@ -111,9 +111,9 @@ namespace BelteLor.Connectors
             {
                 Dictionary<string, object> dict = new Dictionary<string, object>();
 
-                JObject resetValues = item;
+                JObject jObject = item;
 
-                IEnumerable<JProperty> properties = resetValues.Properties();
+                IEnumerable<JProperty> properties = jObject.Properties();
 
                 foreach (var prop in properties)
                 {
@@ -189,9 +189,9 @@ namespace BelteLor.Connectors
 
             foreach (var color in colors)
             {
-                JObject resetValues = color;
+                JObject jObject = color;
 
-                IEnumerable<JProperty> properties = resetValues.Properties();
+                IEnumerable<JProperty> properties = jObject.Properties();
 
                 foreach (var prop in properties)
                 {
@@ -214,9 +214,9 @@ namespace BelteLor.Connectors
             // All units returned are merged into one dictionary; a repeated property name throws.
             foreach (var unit in units)
             {
-                JObject resetValues = unit;
+                JObject jObject = unit;
 
-                IEnumerable<JProperty> properties = resetValues.Properties();
+                IEnumerable<JProperty> properties = jObject.Properties();
 
                 foreach (var prop in properties)
                 {
@@ -239,9 +239,9 @@ namespace BelteLor.Connectors
 
             foreach (var waregroup in waregroups)
             {
-                JObject resetValues = waregroup;
+                JObject jObject = waregroup;
 
-                IEnumerable<JProperty> properties = resetValues.Properties();
+                IEnumerable<JProperty> properties = jObject.Properties();
 
                 foreach (var prop in properties)
                 {

@@ -195,13 +195,13 @@ namespace BelteLor.Forms
 			if (window.ShowDialog() == true)
 			{
 				// The flag passed to WordPrinter is false for German and true otherwise.
-				bool de = true;
+				bool isEnglish = true;
 				if (order.customer.Language == "de")
 				{
-					de = false;
+					isEnglish = false;
 				}
 				// Offset is shifted by one before it reaches WordPrinter.
-				new WordPrinter(order, window.Offset + 1, de).ExportLabels();
+				new WordPrinter(order, window.Offset + 1, isEnglish).ExportLabels();
 			}
 		}
 
