@@ -74,7 +74,7 @@ namespace BelteLor
         private void Init_Timers()
         {
             this._timerUpdateStartUi.Interval = 15000; // in ms
-            this._timerUpdateStartUi.Elapsed += new ElapsedEventHandler(this.Timer_updateStartUI_Elapsed);
+            this._timerUpdateStartUi.Elapsed += this.Timer_updateStartUI_Elapsed;
             // Elapsed fires on a thread-pool thread, so UpdateStartUi sets the labels through
             // ThreadManager instead of touching them directly. The first refresh runs in the
             // constructor; this timer repeats it every 15 s.
@@ -83,11 +83,11 @@ namespace BelteLor
 
         private void Init_BackGroundWorkers()
         {
-            this._bgwLoadLabelData.DoWork += new DoWorkEventHandler(this.Bgw_loadLabelData_DoWork);
-            this._bgwLoadLabelData.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.Bgw_loadLabelData_RunWorkerCompleted);
+            this._bgwLoadLabelData.DoWork += this.Bgw_loadLabelData_DoWork;
+            this._bgwLoadLabelData.RunWorkerCompleted += this.Bgw_loadLabelData_RunWorkerCompleted;
 
-            this._bgwLoadIndexImages.DoWork += new DoWorkEventHandler(this.Bgw_loadIndexImages_DoWork);
-            this._bgwLoadIndexImages.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.Bgw_loadIndexImages_RunWorkerCompleted);
+            this._bgwLoadIndexImages.DoWork += this.Bgw_loadIndexImages_DoWork;
+            this._bgwLoadIndexImages.RunWorkerCompleted += this.Bgw_loadIndexImages_RunWorkerCompleted;
 
             this._bgwLoadSpecialOffers.DoWork += _bgwLoadSpecialOffers_DoWork;
             this._bgwLoadSpecialOffers.RunWorkerCompleted += _bgwLoadSpecialOffers_RunWorkerCompleted;
@@ -436,8 +436,6 @@ namespace BelteLor
                 // The remote name is the part after the last backslash, so an upload overwrites
                 // any index image of the same name in that folder.
                 string[] fileName = openFileDialog.FileName.Split('\\');
-                List<FileInfo> files = new List<FileInfo>();
-                files.Add(new FileInfo(openFileDialog.FileName));
                 SftpHandler sftpHandler = new SftpHandler();
                 sftpHandler.UploadFile(openFileDialog.FileName, SftpHandler.Get_FilePath(SftpFileType.ImageIndex, true) + fileName[fileName.Length - 1]);
             }
@@ -451,9 +449,6 @@ namespace BelteLor
                 string file = ((WebIndexPreviewImage)this.DgWebIndexImages.SelectedItems[0]).SftpFile.FullName;
                 SftpHandler sftpHandler = new SftpHandler();
                 sftpHandler.DeleteFile(file);
-                List<FileInfo> files = new List<FileInfo>();
-                files.Add(new FileInfo(((WebIndexPreviewImage)this.DgWebIndexImages.SelectedItems[0]).LocalCopy));
-
             }
         }
 

@@ -42,7 +42,7 @@ namespace BelteLor.Forms
 					}
 					// Row indices run from 0 to Children.Count - 1, so every row needs both an
 					// article and an amount box with matching suffixes.
-					for (int i = 0; i < (int)this.GridInputArticle.Children.Count; i++)
+					for (int i = 0; i < this.GridInputArticle.Children.Count; i++)
 					{
 						foreach (TextBox textBox in textBoxes)
 						{
@@ -52,7 +52,7 @@ namespace BelteLor.Forms
 							}
 						}
 					}
-					for (int i = 0; i < (int)this.GridInputArticle.Children.Count; i++)
+					for (int i = 0; i < this.GridInputArticle.Children.Count; i++)
 					{
 
 						string articleNumber = matchingFieldValue["tbx_input_article_" + i];
@@ -108,9 +108,7 @@ namespace BelteLor.Forms
 
 		private TextBox CreateTextBox(int yOffset, Grid parent)
 		{
-			TextBox textBox;
-
-			textBox = new TextBox();
+			TextBox textBox = new TextBox();
 			if (parent == this.GridInputArticle)
 			{
 				textBox.Name = "tbx_input_article_" + yOffset;
@@ -124,8 +122,8 @@ namespace BelteLor.Forms
 			textBox.VerticalAlignment = VerticalAlignment.Top;
 			// Rows are stacked by margin inside one grid cell: row 2 sits at 5 + 2 * 31 = 67
 			// pixels from the top.
-			textBox.Margin = new Thickness(5, (double)(5 + yOffset * 31), 5, 0);
-			textBox.TextChanged += new TextChangedEventHandler(this.Tbx_TextChanged);
+			textBox.Margin = new Thickness(5, 5 + yOffset * 31, 5, 0);
+			textBox.TextChanged += this.Tbx_TextChanged;
 			// Tab order alternates article and amount because both boxes of a row are created one
 			// after the other.
 			textBox.TabIndex = this._tabCount;
@@ -135,25 +133,21 @@ namespace BelteLor.Forms
 
 		private void Tbx_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			bool articleFilled;
-			bool amountFilled;
-			int numTbx_inputs;
-
-			articleFilled = false;
-			amountFilled = false;
-			numTbx_inputs = this.GridInputArticle.Children.Count;
+			bool articleFilled = false;
+			bool amountFilled = false;
+			int numTbx_inputs = this.GridInputArticle.Children.Count;
 			foreach (Control child in this.GridInputArticle.Children)
 			{
 				// Only the last row is checked, so a new empty row is added once both of its boxes
 				// hold text.
-				if (child.Name == string.Concat("tbx_input_article_", (numTbx_inputs - 1)) && ((TextBox)child).Text.Length > 0)
+				if (child.Name == "tbx_input_article_" + (numTbx_inputs - 1) && ((TextBox)child).Text.Length > 0)
 				{
 					articleFilled = true;
 				}
 			}
 			foreach (Control child in this.GridInputAmount.Children)
 			{
-				if (child.Name == string.Concat("tbx_input_amount_", (numTbx_inputs - 1)) && ((TextBox)child).Text.Length > 0)
+				if (child.Name == "tbx_input_amount_" + (numTbx_inputs - 1) && ((TextBox)child).Text.Length > 0)
 				{
 					amountFilled = true;
 				}
